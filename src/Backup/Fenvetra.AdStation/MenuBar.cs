@@ -1,0 +1,8 @@
+namespace Fenvetra.UI.WebControls
+{
+	public enum MenuBarOrientation
+	{
+		Horizontal,
+		Vertical
+	}
+}

@@ -1,0 +1,10 @@
+namespace Fenvetra.Framework
+{
+	public interface IList
+	{
+		int Count
+		{
+			get;
+		}
+	}
+}
