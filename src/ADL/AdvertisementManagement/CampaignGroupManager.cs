@@ -56,8 +56,8 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			}
 
 			Database database = new Database();
-			string commandText = "UPDATE HL_CampaignGroup SET Status = " + (int) CampaignGroupStatus.Inactive
-				+ " WHERE UserID = " + userId + " AND (" + list + ") AND Status <> '" + (int) CampaignGroupStatus.Inactive + "';";
+			string commandText = "UPDATE HL_CampaignGroup SET Status = " + (int) CampaignGroupStatus.Deleted
+				+ " WHERE UserID = " + userId + " AND (" + list + ") AND Status <> '" + (int) CampaignGroupStatus.Deleted + "';";
 			database.ExecuteNonQuery(commandText);
 			database.Dispose();
 		}

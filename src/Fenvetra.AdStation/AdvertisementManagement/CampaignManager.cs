@@ -73,8 +73,8 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 }
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.ControlPanelDeleted +
-                        "' WHERE UserID = " + userId + " AND (" + ids + ") AND Status <> '" + (int)CampaignStatus.ControlPanelDeleted + "';";
+                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Deleted +
+                        "' WHERE UserID = " + userId + " AND (" + ids + ") AND Status <> '" + (int)CampaignStatus.Deleted + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -99,8 +99,8 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 }
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.ControlPanelPaused +
-                               "' WHERE UserID = " + userId + " AND (" + ids + ") AND Status = '" + (int)CampaignStatus.Running + "';";
+                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Paused +
+                               "' WHERE UserID = " + userId + " AND (" + ids + ") AND Status = '" + (int)CampaignStatus.Active + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -125,8 +125,8 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 }
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Running +
-                               "' WHERE UserID = " + userId + " AND (" + ids + ") AND Status = '" + (int)CampaignStatus.ControlPanelPaused + "';";
+                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Active +
+                               "' WHERE UserID = " + userId + " AND (" + ids + ") AND Status = '" + (int)CampaignStatus.Paused + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -152,8 +152,8 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 
                 // Update
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Running +
-                               "', Reason='' WHERE (" + ids + ") AND Status = '" + (int)CampaignStatus.ApprovalProcess + "';";
+                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Active +
+                               "', Reason='' WHERE (" + ids + ") AND Status = '" + (int)CampaignStatus.Pending + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -180,7 +180,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 // Update
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
                 string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Disapproved +
-                               "', Reason = '" + (reason == null ? "" : reason.Replace("'", "''")) + "' WHERE (" + ids + ") AND Status = '" + (int)CampaignStatus.ApprovalProcess + "';";
+                               "', Reason = '" + (reason == null ? "" : reason.Replace("'", "''")) + "' WHERE (" + ids + ") AND Status = '" + (int)CampaignStatus.Pending + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -205,7 +205,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 }
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Running +
+                string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Active +
                                "', Reason='' WHERE UserID = " + userId + " AND (" + ids + ") AND Status = '" + (int)CampaignStatus.Disabled + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
@@ -232,7 +232,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
                 string query = "UPDATE HL_Campaign SET Status = '" + (int)CampaignStatus.Disabled +
                                "', Reason = '" + reason.Trim().Replace("'", "''") + "' WHERE UserID = " + userId + " AND (" + ids +
-                               ") AND Status = '" + (int)CampaignStatus.Running + "';";
+                               ") AND Status = '" + (int)CampaignStatus.Active + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -259,7 +259,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
                 string query = "UPDATE HL_CampaignLocation SET Status = '" + (int)CampaignStatus.Disabled + "', Reason = '" + reason.Trim().Replace("'","''")
                     + "' WHERE (" + ids +  ") AND WebsiteOwnerID = " + userId + " AND WebsiteID = " + websiteId + " AND ZoneID = " + zoneId +
-                    " AND Status = '" + (int)CampaignStatus.Running + "';";
+                    " AND Status = '" + (int)CampaignStatus.Active + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -284,7 +284,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 }
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_CampaignLocation SET Status = '" + (int)CampaignStatus.Running + "', Reason='' WHERE (" + ids +
+                string query = "UPDATE HL_CampaignLocation SET Status = '" + (int)CampaignStatus.Active + "', Reason='' WHERE (" + ids +
                     ") AND WebsiteOwnerID = " + userId + " AND WebsiteID = " + websiteId + " AND ZoneID = " + zoneId + " AND Status = '" +
                     (int)CampaignStatus.Disabled + "';";
                 db.ExecuteNonQuery(query);
@@ -313,7 +313,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
                 string query = "UPDATE HL_CampaignLocation SET Status = '" + (int)CampaignStatus.Disapproved + "', Reason = '" + reason.Trim().Replace("'", "''")
-                    + "' WHERE (" + ids + ") AND WebsiteOwnerID = " + userId + " AND Status = '" + (int)CampaignStatus.ApprovalProcess + "';";
+                    + "' WHERE (" + ids + ") AND WebsiteOwnerID = " + userId + " AND Status = '" + (int)CampaignStatus.Pending + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }
@@ -339,8 +339,8 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 }
 
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_CampaignLocation SET Status = '" + (int)CampaignStatus.Running + "', Reason='' WHERE (" + ids + ") AND WebsiteOwnerID = " + 
-                                userId + " AND Status = '" + (int)CampaignStatus.ApprovalProcess + "';";
+                string query = "UPDATE HL_CampaignLocation SET Status = '" + (int)CampaignStatus.Active + "', Reason='' WHERE (" + ids + ") AND WebsiteOwnerID = " + 
+                                userId + " AND Status = '" + (int)CampaignStatus.Pending + "';";
                 db.ExecuteNonQuery(query);
                 db.Dispose();
             }

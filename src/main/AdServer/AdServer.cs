@@ -311,7 +311,7 @@ namespace Fenvetra.AdStation.AdServing {
 						sql = "SELECT A.Advertisement, A.UserID, A.ID, A.CampaignType, A.Quantity, A.MaximumBid, B.LocationType FROM " +
 							"HL_Campaign AS A, HL_CampaignLocation AS B, HL_CampaignTarget AS E, HL_AdZone AS F, HL_AdUnit AS G, HL_CampaignGroup AS H, HL_AdTemplate I, HL_UserExtraInfo AS J " +
 							"WHERE" +
-							"((B.CategoryID = " + categoryId +" AND B.LocationType = '" + (int)CampaignLocationType.Category + "') OR (B.LocationType = '" + (int)CampaignLocationType.Website + "')) AND " +
+							"((B.CategoryID = " + categoryId +" AND B.LocationType = '" + (int)CampaignLocationType.Category + "') OR (B.LocationType = '" + (int)CampaignLocationType.Network + "')) AND " +
 							"(B.Status = '" + (int)RecordStatus.Active + "') AND " +
 							"((E.UserID = B.UserID AND E.CampaignID = B.CampaignID AND E.TargetType = " + (int)CampaignTargetType.Country + " AND E.TargetID = " + countryId + ") OR (E.UserID = B.UserID AND E.CampaignID = B.CampaignID AND E.TargetType = " + (int)CampaignTargetType.Country + " AND E.TargetID = 0)) AND " +
 							"(F.UserID = " + userId + " AND F.WebsiteID = " + websiteId + " AND F.ID = " + zoneId + ") AND (G.ID = F.AdUnitID) AND (I.ID = G.TemplateID) AND " +
@@ -337,7 +337,7 @@ namespace Fenvetra.AdStation.AdServing {
 						sql = "SELECT A.Advertisement, A.UserID, A.ID, A.CampaignType, A.Quantity, A.MaximumBid, B.LocationType FROM " +
 							"HL_Campaign AS A, HL_CampaignLocation AS B, HL_CampaignTarget AS E, HL_AdZone AS F, HL_AdUnit AS G, HL_CampaignGroup AS H, HL_AdTemplate I, HL_UserExtraInfo AS J " +
 							"WHERE" +
-							"(B.LocationType = '" + (int)CampaignLocationType.Website + "') AND " +
+							"(B.LocationType = '" + (int)CampaignLocationType.Network + "') AND " +
 							"(B.Status = '" + (int)RecordStatus.Active + "') AND " +
 							"((E.UserID = B.UserID AND E.CampaignID = B.CampaignID AND E.TargetType = " + (int)CampaignTargetType.Country + " AND E.TargetID = " + countryId + ") OR (E.UserID = B.UserID AND E.CampaignID = B.CampaignID AND E.TargetType = " + (int)CampaignTargetType.Country + " AND E.TargetID = 0)) AND " +
 							"(F.UserID = " + userId + " AND F.WebsiteID = " + websiteId + " AND F.ID = " + zoneId + ") AND (G.ID = F.AdUnitID) AND (I.ID = G.TemplateID) AND " +

@@ -157,7 +157,7 @@ namespace Fenvetra.AdStation.WebsiteManagement
 			}
 
 			Database database = new Database();
-			string commandText = "UPDATE HL_Website SET Status = " + (int) WebsiteStatus.Inactive + ", Reason = '" + (reason == null ? "" : reason.Replace("'","''")) + "' WHERE (" + sqlWhere + ") AND Status = '" + (int) WebsiteStatus.Pending + "';";
+			string commandText = "UPDATE HL_Website SET Status = " + (int) WebsiteStatus.Disapproved + ", Reason = '" + (reason == null ? "" : reason.Replace("'","''")) + "' WHERE (" + sqlWhere + ") AND Status = '" + (int) WebsiteStatus.Pending + "';";
 			database.ExecuteNonQuery(commandText);
 
 			database.Dispose();

@@ -1,0 +1,8 @@
+namespace Fenvetra.AdStation
+{
+	public enum RecordStatus
+	{
+		Active		= 1, 
+		Completed	= 6
+	}
+}	
