@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Web;
+using System.Web.Hosting;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Fenvetra.AdStation.Tests
+{
+	/// <summary>
+	/// Runs test code inside an ASP.NET application domain made for a temporary copy of web/,
+	/// so that the library finds HttpContext.Current, its cache and ~/Fenvetra.AdStation.config.
+	/// </summary>
+	public class Site : MarshalByRefObject
+	{
+		private static Site host;
+
+		public static void Run(Action test)
+		{
+			string error = Host.Invoke(test);
+			if(error != null) throw new Exception(error);
+		}
+
+		/// <summary>The web/ folder of the checkout.</summary>
+		public static string WebRoot
+		{
+			get
+			{
+				DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+				while(!File.Exists(Path.Combine(dir.FullName, "web", "Fenvetra.AdStation.config"))) dir = dir.Parent;
+				return Path.Combine(dir.FullName, "web");
+			}
+		}
+
+		private static Site Host
+		{
+			get
+			{
+				if(host == null)
+				{
+					string root = Path.Combine(Path.GetTempPath(), "adstation-" + Guid.NewGuid().ToString("N"));
+					Copy(WebRoot, root);
+					foreach(string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+						File.Copy(dll, Path.Combine(root, "bin", Path.GetFileName(dll)), true);
+					host = (Site)ApplicationHost.CreateApplicationHost(typeof(Site), "/", root);
+				}
+				return host;
+			}
+		}
+
+		private static void Copy(string from, string to)
+		{
+			Directory.CreateDirectory(to);
+			Directory.CreateDirectory(Path.Combine(to, "bin"));
+			foreach(string file in Directory.GetFiles(from))
+				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+			foreach(string dir in Directory.GetDirectories(from))
+				if(Path.GetFileName(dir) != "bin") Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+		}
+
+		public string Invoke(Action test)
+		{
+			try
+			{
+				HttpContext.Current = new HttpContext(new SimpleWorkerRequest("Default.aspx", "", new StringWriter()));
+				test();
+				return null;
+			}
+			catch(Exception e)
+			{
+				return e.ToString();
+			}
+			finally
+			{
+				HttpContext.Current = null;
+			}
+		}
+
+		/// <summary>A name no earlier run has used.</summary>
+		public static string Unique(string prefix)
+		{
+			return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
+		}
+
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+	}
+}
