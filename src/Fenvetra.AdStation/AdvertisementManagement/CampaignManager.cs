@@ -30,7 +30,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + campaign.GroupID + ",'" + campaign.Name.Replace("'", "''") + "','" + campaign.Advertisement.Trim().Replace("'", "''") + "'," + campaign.Quantity + ",'";
                 query += campaign.StartDate.ToString("yyyyMMdd") + "','" + campaign.EndDate.ToString("yyyyMMdd") + "','" + (int)campaign.Type + "'," + campaign.MaximumBid + "," + campaign.AdFormatID + ",'";
                 query += (campaign.Type == CampaignType.Cpc ? "18000101" :
-                          ( campaign.Type == CampaignType.Cpm ? campaign.CreationDate.ToString("yyyyMMdd") : campaign.CreationDate.ToString("yyyyMMddhhmmss") ) ) + "','";
+                          ( campaign.Type == CampaignType.Cpm ? campaign.CreationDate.ToString("yyyyMMdd") : campaign.CreationDate.ToString("yyyyMMddHHmmss") ) ) + "','";
                 query += (int)campaign.Status + "','" + campaign.Reason.Trim().Replace("'","''") + "');";
                 db.ExecuteNonQuery(query);
 
