@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Web;
 using System.Web.Hosting;
 using Xunit;
@@ -18,8 +19,20 @@ namespace Fenvetra.AdStation.Tests
 
 		public static void Run(Action test)
 		{
-			string error = Host.Invoke(test);
-			if(error != null) throw new Exception(error);
+			Call(test, null);
+		}
+
+		/// <summary>Runs a test step that takes a value of the test and hands one back.</summary>
+		public static string Run(Func<string, string> test, string argument)
+		{
+			return Call(test, new object[] { argument });
+		}
+
+		private static string Call(Delegate test, object[] arguments)
+		{
+			string[] result = Host.Invoke(test, arguments);
+			if(result[1] != null) throw new Exception(result[1]);
+			return result[0];
 		}
 
 		/// <summary>The web/ folder of the checkout.</summary>
@@ -59,17 +72,16 @@ namespace Fenvetra.AdStation.Tests
 				if(Path.GetFileName(dir) != "bin") Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
 		}
 
-		public string Invoke(Action test)
+		public string[] Invoke(Delegate test, object[] arguments)
 		{
 			try
 			{
 				HttpContext.Current = new HttpContext(new SimpleWorkerRequest("Default.aspx", "", new StringWriter()));
-				test();
-				return null;
+				return new string[] { (string)test.DynamicInvoke(arguments), null };
 			}
-			catch(Exception e)
+			catch(TargetInvocationException e)
 			{
-				return e.ToString();
+				return new string[] { null, e.InnerException.ToString() };
 			}
 			finally
 			{
