@@ -13,8 +13,6 @@ namespace Fenvetra.AdStation.Tests
 	/// <summary>The ad server's pages over HTTP, against the site that scripts/start serves.</summary>
 	public class AdServingTests
 	{
-		private static readonly string site = Environment.GetEnvironmentVariable("ADSTATION_URL") ?? "http://127.0.0.1/";
-
 		/// <summary>
 		/// Sets up a publisher's zone and an advertiser's campaigns, given as "Location:Type:bid,...",
 		/// and answers "the ad server's query|advertiser ID|publisher ID".
@@ -69,7 +67,7 @@ namespace Fenvetra.AdStation.Tests
 
 		private static HttpWebResponse Get(string path, CookieContainer cookies)
 		{
-			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(site + path);
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Site.Url + path);
 			request.AllowAutoRedirect = false;
 			request.CookieContainer = cookies;
 			request.Timeout = 120000;
@@ -96,7 +94,7 @@ namespace Fenvetra.AdStation.Tests
 
 		private static string[] Links(string body)
 		{
-			MatchCollection matches = Regex.Matches(body, "href=\"" + Regex.Escape(site) + "(AdServer/Redirect\\.aspx\\?[^\"]+)\"");
+			MatchCollection matches = Regex.Matches(body, "href=\"" + Regex.Escape(Site.Url) + "(AdServer/Redirect\\.aspx\\?[^\"]+)\"");
 			string[] links = new string[matches.Count];
 			for(int i = 0; i < links.Length; i++) links[i] = matches[i].Groups[1].Value;
 			return links;
@@ -167,7 +165,7 @@ namespace Fenvetra.AdStation.Tests
 			Assert.Equal("0.31", Site.Run(Query, "SELECT ROUND(ClickValue, 4)" + clicks + " AND CampaignID = 2;"));
 			Assert.Equal("0.186", Site.Run(Query, "SELECT ROUND(ClickCommission, 4)" + clicks + ";"));
 			Assert.Equal("9.69", Site.Run(Query, "SELECT ROUND(AdCredit, 4) FROM HL_UserExtraInfo WHERE UserID = " + setup[1] + ";"));
-			Assert.NotNull(cookies.GetCookies(new Uri(site))["HLCT" + setup[1] + "-2"]);
+			Assert.NotNull(cookies.GetCookies(new Uri(Site.Url))["HLCT" + setup[1] + "-2"]);
 
 			using(HttpWebResponse response = Get("AdServer/Redirect.aspx?" + Uri.EscapeDataString("bm90IGEgY2xpY2s="), null))
 			{
@@ -190,7 +188,7 @@ namespace Fenvetra.AdStation.Tests
 
 			Get(conversion, cookies).Close();
 			Assert.Equal("1", Site.Run(Query, recorded + " AND CampaignID = 1 AND WebsiteOwnerID = " + setup[2] + " AND ConversionValue = 12.5;"));
-			Assert.Null(cookies.GetCookies(new Uri(site))["HLCT" + setup[1] + "-1"]);
+			Assert.Null(cookies.GetCookies(new Uri(Site.Url))["HLCT" + setup[1] + "-1"]);
 		}
 	}
 }

@@ -17,6 +17,9 @@ namespace Fenvetra.AdStation.Tests
 	{
 		private static Site host;
 
+		/// <summary>The started site (scripts/start); ADSTATION_URL may point elsewhere on this machine.</summary>
+		public static readonly string Url = Environment.GetEnvironmentVariable("ADSTATION_URL") ?? "http://127.0.0.1/";
+
 		public static void Run(Action test)
 		{
 			Call(test, null);

@@ -73,11 +73,14 @@ namespace Fenvetra.UI.WebControls
 
 		protected override void RenderContents(HtmlTextWriter output)
 		{
+			string appPath = HttpContext.Current.Request.ApplicationPath;
+			if (appPath == "/") appPath = "";
+
 			if (image != null && image.StartsWith("~/"))
-				image = HttpContext.Current.Request.ApplicationPath + image.Substring(1, image.Length - 1);
+				image = appPath + image.Substring(1, image.Length - 1);
 
 			if (url.StartsWith("~/"))
-				url = HttpContext.Current.Request.ApplicationPath + url.Substring(1, url.Length - 1);
+				url = appPath + url.Substring(1, url.Length - 1);
 
 			output.Write(@"<a href=""" + HttpContext.Current.Server.HtmlEncode(url) + @""" style=""display:block;"" onfocus=""this.blur();"">");
 
