@@ -14,7 +14,7 @@ namespace Fenvetra.AdStation.Tests
 	public class AdServingTests
 	{
 		/// <summary>
-		/// Sets up a publisher's zone and an advertiser's campaigns, given as "Location:Type:bid,...",
+		/// Sets up a publisher's zone and an advertiser's campaigns, given as "Location:Type:bid[:country],...",
 		/// and answers "the ad server's query|advertiser ID|publisher ID".
 		/// </summary>
 		public static string Setup(string campaigns)
@@ -44,6 +44,7 @@ namespace Fenvetra.AdStation.Tests
 				campaign.Quantity = 2;
 				campaign.AdFormatID = formatId;
 				campaign.Advertisement = "Ad " + parts[2] + "\nshop.example.org/" + parts[2];
+				if(parts.Length > 3) campaign.Target[0].TargetID = int.Parse(parts[3]);
 				campaign.Location[0] = new CampaignLocation();
 				campaign.Location[0].Type = (CampaignLocationType)Enum.Parse(typeof(CampaignLocationType), parts[0]);
 				campaign.Location[0].CategoryID = categoryId;
@@ -137,6 +138,18 @@ namespace Fenvetra.AdStation.Tests
 			Assert.Contains(">Ad 1</a>", Body(setup[0]));
 			Assert.Equal(((int)CampaignStatus.Finished).ToString(), Site.Run(Query, status));
 			Assert.Equal("<b>House</b>", Body(setup[0]));
+			Site.Run(Query, "UPDATE HL_DefaultAd SET AdType = " + (int)DefaultAdType.Url + ", Content = 'http://house.example.org' WHERE UserID = " + setup[2] + ";");
+			Assert.Equal("<script type=\"text/javascript\">window.location=\"http://house.example.org\";</script>", Body(setup[0]));
+		}
+
+		[Fact]
+		public void CampaignsAreTargetedToTheClientsCountry()
+		{
+			Site.Run(Query, "INSERT IGNORE INTO HL_CountryTarget(ID, Name) VALUES(90, 'Loopback'), (91, 'Elsewhere');");
+			Site.Run(Query, "INSERT INTO HL_IpToCountry(StartIP, EndIP, Name) VALUES(2130706432, 2147483647, 'Loopback');");
+			string[] setup = Site.Run(Setup, "Zone:Cpc:0.5:91,Zone:Cpc:0.4:90").Split('|');
+
+			Assert.Matches(">Ad 0.4</a>\\|</div>", Body(setup[0]));
 		}
 
 		[Fact]
