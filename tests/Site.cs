@@ -57,6 +57,7 @@ namespace Fenvetra.AdStation.Tests
 				{
 					string root = Path.Combine(Path.GetTempPath(), "adstation-" + Guid.NewGuid().ToString("N"));
 					Copy(WebRoot, root);
+					Directory.CreateDirectory(Path.Combine(root, "bin"));
 					foreach(string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
 						File.Copy(dll, Path.Combine(root, "bin", Path.GetFileName(dll)), true);
 					host = (Site)ApplicationHost.CreateApplicationHost(typeof(Site), "/", root);
@@ -68,7 +69,6 @@ namespace Fenvetra.AdStation.Tests
 		private static void Copy(string from, string to)
 		{
 			Directory.CreateDirectory(to);
-			Directory.CreateDirectory(Path.Combine(to, "bin"));
 			foreach(string file in Directory.GetFiles(from))
 				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
 			foreach(string dir in Directory.GetDirectories(from))
