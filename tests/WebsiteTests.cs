@@ -1,7 +1,6 @@
 using System;
 using Fenvetra.AdStation.UserManagement;
 using Fenvetra.AdStation.WebsiteManagement;
-using Fenvetra.Data;
 using Xunit;
 
 namespace Fenvetra.AdStation.Tests
@@ -21,10 +20,8 @@ namespace Fenvetra.AdStation.Tests
 
 		public static int Scalar(string sql)
 		{
-			Database database = new Database();
-			object value = database.ExecuteScalar(sql);
-			database.Dispose();
-			return value == null ? 0 : int.Parse(value.ToString());
+			string value = AdServingTests.Query(sql);
+			return value == null ? 0 : int.Parse(value);
 		}
 
 		[Fact]
