@@ -34,10 +34,12 @@ namespace Fenvetra.AdStation.Tests
 		/// <summary>A page of the library holding a form, run through the page's whole life.</summary>
 		private class FormPage : Fenvetra.UI.WebControls.Page
 		{
+			public bool PlainForm;
+
 			protected override void OnInit(EventArgs e)
 			{
 				base.OnInit(e);
-				Form form = new Form();
+				System.Web.UI.HtmlControls.HtmlForm form = PlainForm ? new System.Web.UI.HtmlControls.HtmlForm() : new Form();
 				form.Attributes["action"] = "Save.aspx";
 				form.Attributes["class"] = "Edit";
 				form.Controls.Add(new TextBox());
@@ -50,7 +52,9 @@ namespace Fenvetra.AdStation.Tests
 			StringWriter output = new StringWriter();
 			HttpContext context = new HttpContext(new SimpleWorkerRequest("Edit.aspx", "", output));
 			FormPage page = new FormPage();
-			page.DisplayViewState = displayViewState == "True";
+			page.DisplayViewState = displayViewState != "False";
+			page.PlainForm = displayViewState == "Plain";
+			page.EnableEventValidation = !page.PlainForm;
 			page.ProcessRequest(context);
 			context.Response.Flush();
 			return output.ToString();
@@ -160,8 +164,10 @@ namespace Fenvetra.AdStation.Tests
 		{
 			string page = Site.Run(RunPage, "True");
 			Assert.Contains("<form id=\"ctl00\" method=\"post\" action=\"Save.aspx\" class=\"Edit\">", page);
-			Assert.Matches("</div>\\s*</div><input type=\"hidden\" name=\"__VIEWSTATE\" [^>]+/>\\s*</form>$", page);
+			Assert.Matches("</div>\\s*</div>\\s*<input type=\"hidden\" name=\"__VIEWSTATE\" [^>]+/></form>$", page);
 			Assert.DoesNotContain("__VIEWSTATE", Site.Run(RunPage, "False"));
+			// A form whose closing tag follows a tag's closing bracket.
+			Assert.Matches("<input type=\"text\" name=\"ctl01\" /><input type=\"hidden\" name=\"__VIEWSTATE\" [^>]+/></form>$", Site.Run(RunPage, "Plain"));
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Fenvetra.UI.WebControls
 	
 				if (displayViewState)
 				{
-					int i = html.IndexOf("</form>") - 1;
+					int i = html.IndexOf("</form>");
 	
 					if (i >= 0)
 						html = html.Insert(i, viewState);

@@ -21,8 +21,8 @@ namespace Fenvetra.Configuration {
 
                 try {
                     document.Load(mappedPath);
-                } catch (Exception) {
-                    throw new LoadSettingFileFailException("Unable to load setting file: " + path);
+                } catch (Exception e) {
+                    throw new LoadSettingFileFailException("Unable to load setting file: " + path, e);
                 }
 
                 HttpContext.Current.Cache.Insert(fileName, document, new CacheDependency(mappedPath));
@@ -42,8 +42,8 @@ namespace Fenvetra.Configuration {
 
             try {
                 nodes = document.SelectNodes(xpath);
-            } catch (Exception) {
-                throw new LoadSettingNodesFailException("Unable to load setting nodes: " + xpath);
+            } catch (Exception e) {
+                throw new LoadSettingNodesFailException("Unable to load setting nodes: " + xpath, e);
             }
 
             return nodes;

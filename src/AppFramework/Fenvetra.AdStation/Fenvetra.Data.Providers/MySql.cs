@@ -21,13 +21,13 @@ namespace Fenvetra.Data.Providers {
         }
 
         ~MySql() {
-            if (!disposed) Disposing();
+            if (!disposed) Disposing(false);
         }
 
 
         public override void Dispose() {
             if (!disposed) {
-                Disposing();
+                Disposing(true);
                 GC.SuppressFinalize(this);
             }
         }
@@ -114,9 +114,12 @@ namespace Fenvetra.Data.Providers {
 
 
         /// <summary>Disposes of managed and unmanaged resources that define this object.</summary>
-        private void Disposing() {
-            connection.Close();
-            connection.Dispose();
+        /// <param name="disposing"><b>false</b> from the finalizer, which leaves the connection to its own finalizer.</param>
+        private void Disposing(bool disposing) {
+            if (disposing) {
+                connection.Close();
+                connection.Dispose();
+            }
             disposed = true;
         }
     }

@@ -42,14 +42,14 @@ namespace Fenvetra.Data {
         }
 
         ~Database() {
-            if (!disposed) Disposing();
+            if (!disposed) Disposing(false);
         }
 
 
         /// <summary>Disposes of managed and unmanaged resources that define this object.</summary>
         public void Dispose() {
             if (!disposed) {
-                Disposing();
+                Disposing(true);
                 GC.SuppressFinalize(this);
             }
         }
@@ -273,8 +273,10 @@ namespace Fenvetra.Data {
 
 
         /// <summary>Disposes of managed and unmanaged resources that define this object.</summary>
-        private void Disposing() {
-            dbProvider.Dispose();
+        /// <param name="disposing"><b>false</b> from the finalizer, which leaves the provider to its own finalizer.</param>
+        private void Disposing(bool disposing) {
+            if (disposing) dbProvider.Dispose();
+            disposed = true;
         }
     }
 }

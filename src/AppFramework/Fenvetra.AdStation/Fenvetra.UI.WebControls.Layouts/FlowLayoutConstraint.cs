@@ -24,14 +24,14 @@ namespace Fenvetra.UI.WebControls.Layouts {
         /// <summary><para>Gets or sets the width of the content area.</para></summary>
         public string Width {
             get { return width; }
-            set { width = (value.Length == 0) ? null : value; }
+            set { width = (value == null || value.Length == 0) ? null : value; }
         }
 
 
         /// <summary><para>Gets or sets the height of the content area.</para></summary>
         public string Height {
             get { return height; }
-            set { height = (value.Length == 0) ? null : value; }
+            set { height = (value == null || value.Length == 0) ? null : value; }
         }
     }
 }

@@ -107,7 +107,8 @@ namespace Fenvetra.UI.WebControls {
             string js;
 
             js = "__HLExpandableList.ToggleButtonClick('" + ClientID + "_ContentPanel',this.parentNode.childNodes[0],'" 
-                    + expandImagePath + "','" + collapseImagePath + "','" + expandToolTip + "','" + collapseToolTip + "');";
+                    + HttpUtility.JavaScriptStringEncode(expandImagePath) + "','" + HttpUtility.JavaScriptStringEncode(collapseImagePath) + "','"
+                    + HttpUtility.JavaScriptStringEncode(expandToolTip) + "','" + HttpUtility.JavaScriptStringEncode(collapseToolTip) + "');";
 
             return js;
         }
