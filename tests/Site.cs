@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Web;
 using System.Web.Hosting;
 using Xunit;
@@ -77,6 +79,7 @@ namespace Fenvetra.AdStation.Tests
 
 		public string[] Invoke(Delegate test, object[] arguments)
 		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 			try
 			{
 				HttpContext.Current = new HttpContext(new SimpleWorkerRequest("Default.aspx", "", new StringWriter()));
@@ -89,7 +92,14 @@ namespace Fenvetra.AdStation.Tests
 			finally
 			{
 				HttpContext.Current = null;
+				Thread.CurrentThread.CurrentCulture = culture;
 			}
+		}
+
+		/// <summary>Runs the rest of a test step under a culture that writes a decimal comma.</summary>
+		public static void UseDecimalComma()
+		{
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 		}
 
 		/// <summary>A name no earlier run has used.</summary>

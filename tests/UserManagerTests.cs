@@ -26,10 +26,12 @@ namespace Fenvetra.AdStation.Tests
 		{
 			Site.Run(() =>
 			{
+				Site.UseDecimalComma();
 				UserManager manager = new UserManager();
 				User user = AddUser(UserType.Publisher, 0);
 
 				Assert.True(user.ID > 0);
+				Assert.DoesNotContain("secret", AdServingTests.Query("SELECT UserPassword FROM HL_User WHERE ID = " + user.ID + ";"));
 				Assert.True(manager.UserExists(user.UserName));
 				User read = manager.GetUser(user.UserName);
 				Assert.Equal(user.ID, read.ID);
@@ -44,6 +46,10 @@ namespace Fenvetra.AdStation.Tests
 				User updated = manager.GetUser(user.ID);
 				Assert.Equal("Lyon", updated.City);
 				Assert.Equal(0.7, updated.RevenueShare);
+				manager.ValidateUser(user.UserName, "secret", false);
+				updated.Password = "changed";
+				manager.UpdateUser(updated);
+				manager.ValidateUser(user.UserName, "changed", false);
 
 				manager.SetStatus(user.ID, UserStatus.Suspended);
 				Assert.Equal(UserStatus.Suspended, manager.GetUser(user.ID).Status);

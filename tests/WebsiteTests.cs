@@ -127,6 +127,7 @@ namespace Fenvetra.AdStation.Tests
 				ZoneManager manager = new ZoneManager();
 				int userId = UserManagerTests.AddUser(UserType.Publisher, 0).ID;
 				int websiteId = WebsiteTests.AddWebsite(userId, WebsiteStatus.Active).ID;
+				Site.UseDecimalComma();
 				Zone zone = AddZone(userId, websiteId);
 				Assert.Equal(1, zone.ID);
 

@@ -1,6 +1,8 @@
 using System;
 using System.Web;
 using System.Data;
+using System.Globalization;
+using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Web.Security;
 using Fenvetra.Data;
@@ -33,7 +35,7 @@ namespace Fenvetra.AdStation.UserManagement
 				throw new Exception("User name already exist.");
 			}
 			
-			sqlStr  = "INSERT INTO HL_User(UserName,UserPassword,Status) VALUES('" + user.UserName.Replace("'", "''") + "','" + user.Password.Replace("'", "''") + "','" + (int)user.Status + "');";
+			sqlStr  = "INSERT INTO HL_User(UserName,UserPassword,Status) VALUES('" + user.UserName.Replace("'", "''") + "','" + HashPassword(user.Password) + "','" + (int)user.Status + "');";
 			dbObj.ExecuteNonQuery(sqlStr);
 
 			sqlStr  = "SELECT ID FROM HL_User WHERE UserName = '" + user.UserName.Replace("'", "''") + "';";
@@ -48,11 +50,11 @@ namespace Fenvetra.AdStation.UserManagement
 
 			if(user.Type == UserType.Advertiser)
 			{
-				sqlStr = "INSERT INTO HL_UserExtraInfo(UserID,TaxID,RevenueShare,AdCredit) VALUES(" + user.ID + ",'" + "" + "'," + 0 + "," + user.AdvertisingCredit + ");";
+				sqlStr = "INSERT INTO HL_UserExtraInfo(UserID,TaxID,RevenueShare,AdCredit) VALUES(" + user.ID + ",'" + "" + "'," + 0 + "," + user.AdvertisingCredit.ToString(CultureInfo.InvariantCulture) + ");";
 			}
 			else if(user.Type == UserType.Publisher)
 			{
-				sqlStr = "INSERT INTO HL_UserExtraInfo(UserID,TaxID,RevenueShare,AdCredit) VALUES(" + user.ID + ",'" + user.TaxID.Replace("'", "''") + "'," + user.RevenueShare + "," + 0 + ");";
+				sqlStr = "INSERT INTO HL_UserExtraInfo(UserID,TaxID,RevenueShare,AdCredit) VALUES(" + user.ID + ",'" + user.TaxID.Replace("'", "''") + "'," + user.RevenueShare.ToString(CultureInfo.InvariantCulture) + "," + 0 + ");";
 			}
 			else
 			{
@@ -124,7 +126,7 @@ namespace Fenvetra.AdStation.UserManagement
 				throw new Exception("User name already exist.");
 			}
 
-			sqlStr  = "UPDATE HL_User SET UserName='" + user.UserName.Replace("'", "''") + "',UserPassword='" + user.Password.Replace("'", "''") + "' WHERE ID=" + user.ID + ";";
+			sqlStr  = "UPDATE HL_User SET UserName='" + user.UserName.Replace("'", "''") + "',UserPassword=CASE WHEN UserPassword='" + user.Password.Replace("'", "''") + "' THEN UserPassword ELSE '" + HashPassword(user.Password) + "' END WHERE ID=" + user.ID + ";";
 			dbObj.ExecuteNonQuery(sqlStr);
 
 			sqlStr  = "UPDATE HL_UserRole SET RoleID=" + (int)user.Type + " WHERE UserID=" + user.ID + ";";
@@ -136,11 +138,11 @@ namespace Fenvetra.AdStation.UserManagement
 
 			if(user.Type == UserType.Publisher)
 			{
-				sqlStr  = "UPDATE HL_UserExtraInfo SET TaxID='" + user.TaxID.Replace("'", "''") + "', RevenueShare=" + user.RevenueShare + " WHERE UserID=" + user.ID + ";";
+				sqlStr  = "UPDATE HL_UserExtraInfo SET TaxID='" + user.TaxID.Replace("'", "''") + "', RevenueShare=" + user.RevenueShare.ToString(CultureInfo.InvariantCulture) + " WHERE UserID=" + user.ID + ";";
 			}
 			else if(user.Type == UserType.Advertiser)
 			{
-				sqlStr = "UPDATE HL_UserExtraInfo SET AdCredit=" + user.AdvertisingCredit + " WHERE UserID=" + user.ID + ";";
+				sqlStr = "UPDATE HL_UserExtraInfo SET AdCredit=" + user.AdvertisingCredit.ToString(CultureInfo.InvariantCulture) + " WHERE UserID=" + user.ID + ";";
 			}
 			
 			dbObj.ExecuteNonQuery(sqlStr);
@@ -258,8 +260,9 @@ namespace Fenvetra.AdStation.UserManagement
 			string sqlStr   = "SELECT A.ID, A.UserName, A.UserPassword, C.RoleName FROM HL_User AS A, HL_UserRole AS B, HL_Role AS C WHERE A.UserName = '" + userName.Replace("'", "''") + "' AND A.Status = '" + (int)UserStatus.Active + "' AND B.UserID = A.ID AND C.ID = B.RoleID;";
 			DataSet dataSet = dbObj.ExecuteDataSet(sqlStr);
 
-			if(dataSet.Tables[0].Rows.Count == 0 || dataSet.Tables[0].Rows[0][2].ToString() != password)
+			if(dataSet.Tables[0].Rows.Count == 0 || !VerifyPassword(password, dataSet.Tables[0].Rows[0][2].ToString()))
 			{
+				dbObj.Dispose();
 				throw new Exception("Invalid user name or password." + dataSet.Tables[0].Rows.Count);
 			}
 
@@ -361,6 +364,24 @@ namespace Fenvetra.AdStation.UserManagement
 			Database dbObj = new Database();
 			dbObj.ExecuteNonQuery("UPDATE HL_User SET Status = " + (int)UserStatus.Suspended + " WHERE (" + sqlStr + ") AND Status = '" + (int)UserStatus.Active + "';");
 			dbObj.Dispose();
+		}
+
+		// A password is stored as its salted PBKDF2 hash: "salt:hash", both in Base64.
+		private static string HashPassword(string password)
+		{
+			byte[] salt = new byte[16];
+			new RNGCryptoServiceProvider().GetBytes(salt);
+			return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256).GetBytes(32));
+		}
+
+		private static bool VerifyPassword(string password, string storedPassword)
+		{
+			string[] parts = storedPassword.Split(':');
+			if(parts.Length != 2)
+				return false;
+
+			byte[] hash = new Rfc2898DeriveBytes(password, Convert.FromBase64String(parts[0]), 10000, HashAlgorithmName.SHA256).GetBytes(32);
+			return Convert.ToBase64String(hash) == parts[1];
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using Fenvetra.Data;
 
 namespace Fenvetra.AdStation.WebsiteManagement
@@ -133,7 +134,7 @@ namespace Fenvetra.AdStation.WebsiteManagement
 			zone.ID = (id.Length < 1 ? 0 : int.Parse(id)) + 1;
 
 			commandText = "INSERT INTO HL_AdZone(UserID,WebsiteID,ID,Name,Description,URL,AdUnitID,Status,Reason,MinimumCPC,MinimumCPM,MinimumCPD) ";
-			commandText += "VALUES(" + zone.UserID + "," + zone.WebsiteID + "," + zone.ID + ",'" + zone.Name.Replace("'","''") + "','" + zone.Description.Replace("'","''") + "','" + zone.Url.Replace("'","''") + "','" + zone.AdUnitID + "','" + (int) zone.Status + "','" + zone.Reason.Replace("'","''") + "',"  + zone.MinimumCpc  + "," + zone.MinimumCpm  + "," + zone.MinimumCpd + ");";
+			commandText += "VALUES(" + zone.UserID + "," + zone.WebsiteID + "," + zone.ID + ",'" + zone.Name.Replace("'","''") + "','" + zone.Description.Replace("'","''") + "','" + zone.Url.Replace("'","''") + "','" + zone.AdUnitID + "','" + (int) zone.Status + "','" + zone.Reason.Replace("'","''") + "',"  + zone.MinimumCpc.ToString(CultureInfo.InvariantCulture)  + "," + zone.MinimumCpm.ToString(CultureInfo.InvariantCulture)  + "," + zone.MinimumCpd.ToString(CultureInfo.InvariantCulture) + ");";
 			database.ExecuteNonQuery(commandText);
 
 			database.Dispose();
@@ -186,7 +187,7 @@ namespace Fenvetra.AdStation.WebsiteManagement
 				throw new Exception("Zone name already exist.");
 			}
 
-			commandText = "UPDATE HL_AdZone SET Name='" + zone.Name.Replace("'","''") + "',Description='" + zone.Description.Replace("'","''") + "',URL='" + zone.Url.Replace("'","''") + "',AdUnitID=" + zone.AdUnitID + ",Status='" + (int) zone.Status + "',Reason='" + zone.Reason.Replace("'","''") + "',MinimumCPC=" + zone.MinimumCpc + ",MinimumCPM=" + zone.MinimumCpm + ",MinimumCPD=" + zone.MinimumCpd;
+			commandText = "UPDATE HL_AdZone SET Name='" + zone.Name.Replace("'","''") + "',Description='" + zone.Description.Replace("'","''") + "',URL='" + zone.Url.Replace("'","''") + "',AdUnitID=" + zone.AdUnitID + ",Status='" + (int) zone.Status + "',Reason='" + zone.Reason.Replace("'","''") + "',MinimumCPC=" + zone.MinimumCpc.ToString(CultureInfo.InvariantCulture) + ",MinimumCPM=" + zone.MinimumCpm.ToString(CultureInfo.InvariantCulture) + ",MinimumCPD=" + zone.MinimumCpd.ToString(CultureInfo.InvariantCulture);
 			commandText += " WHERE UserID=" + zone.UserID + " AND WebsiteID = " + zone.WebsiteID + " AND ID=" + zone.ID + ";";
 			database.ExecuteNonQuery(commandText);
 
