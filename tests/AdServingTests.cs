@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Web;
 using System.Text.RegularExpressions;
+using Fenvetra.AdStation.AdServing;
 using Fenvetra.AdStation.AdvertisementManagement;
 using Fenvetra.AdStation.UserManagement;
 using Fenvetra.AdStation.WebsiteManagement;
@@ -110,6 +112,7 @@ namespace Fenvetra.AdStation.Tests
 			Assert.Matches("^<div class=\"red\"><a href=\"[^\"]+\">Ad 0.5</a>\\|<a href=\"[^\"]+\">Ad 0.3</a></div>$", body);
 			Assert.Equal(2, Links(body).Length);
 			Assert.Equal("2", Site.Run(Query, "SELECT COUNT(*) FROM HL_AdImpression WHERE WebsiteOwnerID = " + setup[2] + " AND ClientIP <> '';"));
+			Assert.StartsWith("<div class=\"Tom &amp; Jerry\">", Body(setup[0].Replace("opt0=red", "opt0=Tom+%26+Jerry")));
 		}
 
 		[Fact]
@@ -150,6 +153,16 @@ namespace Fenvetra.AdStation.Tests
 			string[] setup = Site.Run(Setup, "Zone:Cpc:0.5:91,Zone:Cpc:0.4:90").Split('|');
 
 			Assert.Matches(">Ad 0.4</a>\\|</div>", Body(setup[0]));
+
+			// An IPv6 client is in no country: the default ad.
+			Assert.Equal("<b>House</b>", Site.Run(query =>
+			{
+				System.Collections.Specialized.NameValueCollection ids = HttpUtility.ParseQueryString(query.Substring(query.IndexOf('?') + 1));
+				AdServer server = new AdServer();
+				string ad = server.CreateAdUnit("::1", int.Parse(ids["adunit"]), int.Parse(ids["user"]), int.Parse(ids["website"]), int.Parse(ids["zone"]), int.Parse(ids["category"]), int.Parse(ids["defaultad"]));
+				server.Dispose();
+				return ad;
+			}, setup[0]));
 		}
 
 		[Fact]
@@ -202,6 +215,16 @@ namespace Fenvetra.AdStation.Tests
 			Get(conversion, cookies).Close();
 			Assert.Equal("1", Site.Run(Query, recorded + " AND CampaignID = 1 AND WebsiteOwnerID = " + setup[2] + " AND ConversionValue = 12.5;"));
 			Assert.Null(cookies.GetCookies(new Uri(Site.Url))["HLCT" + setup[1] + "-1"]);
+
+			// A fractional value under a culture that writes a decimal comma.
+			Site.Run(advertiserId =>
+			{
+				Site.UseDecimalComma();
+				HttpContext.Current.Request.Cookies.Add(new HttpCookie("HLCT" + advertiserId + "-2", UrlConverter.EncodeUrl("1?1?1?" + advertiserId + "?2?1?20261211")));
+				new ConversionTracker().ProcessConversion(int.Parse(advertiserId), 2, 2.5);
+				return null;
+			}, setup[1]);
+			Assert.Equal("1", Site.Run(Query, recorded + " AND CampaignID = 2 AND ConversionValue = 2.5;"));
 		}
 	}
 }

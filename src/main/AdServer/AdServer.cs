@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Data;
 using System.Collections;
+using System.Globalization;
 
 
 using Fenvetra.AdStation.AdvertisementManagement;
@@ -78,7 +79,7 @@ namespace Fenvetra.AdStation.AdServing {
 
 					if(option == null || option == "") break;
 
-					unitOptions.Add(option);
+					unitOptions.Add(HttpContext.Current.Server.HtmlEncode(option));
 				}
 
 				// count #AD tag
@@ -110,7 +111,7 @@ namespace Fenvetra.AdStation.AdServing {
 		}
 
 		private ulong IpToInteger(string ip){
-			if(ip.Length > 0){
+			if(ip.Length > 0 && ip.IndexOf(':') < 0){
 				ulong address = 0;
 				string[] parts = ip.Split('.');
 				for(int i = parts.Length-1; i >= 0; i--){
@@ -210,7 +211,7 @@ namespace Fenvetra.AdStation.AdServing {
 						revCpc = cpc * revenueShare;
 					}
 
-					fieldData = clickLinkQuery + "?" + data[1] + "?" + data[2] + "?" + cpc + "?" + revCpc + "?" + data[3] + "?" + HttpContext.Current.Server.UrlEncode(fieldData);
+					fieldData = clickLinkQuery + "?" + data[1] + "?" + data[2] + "?" + cpc.ToString(CultureInfo.InvariantCulture) + "?" + revCpc.ToString(CultureInfo.InvariantCulture) + "?" + data[3] + "?" + HttpContext.Current.Server.UrlEncode(fieldData);
 					fieldData = clickLink + "?" + HttpContext.Current.Server.UrlEncode(UrlConverter.EncodeUrl(fieldData));
 				}
 
@@ -234,7 +235,7 @@ namespace Fenvetra.AdStation.AdServing {
 				if(location == CampaignLocationType.Zone){
 					cpc = maximumBid < adZone.MinimumCpc ? maximumBid : adZone.MinimumCpc;
 				} else {
-					double adminMinCpc = double.Parse(adminSetting["MinimumCpc"]);
+					double adminMinCpc = double.Parse(adminSetting["MinimumCpc"], CultureInfo.InvariantCulture);
 					cpc = maximumBid < adminMinCpc ? maximumBid : adminMinCpc;
 				}
 			}
@@ -472,7 +473,7 @@ namespace Fenvetra.AdStation.AdServing {
 
 				if(output) revenueShare = double.Parse(data.Tables[0].Rows[0][2].ToString());
 			}
-			data.Dispose();
+			if(data != null) data.Dispose();
 
 			return output;
 		}

@@ -71,10 +71,10 @@ namespace Fenvetra.AdStation.AdServing
 				}
 				catch(Exception) { }
 
-				if(userCredit >= double.Parse(clickInfo[7]))
+				if(userCredit >= double.Parse(clickInfo[7], CultureInfo.InvariantCulture))
 				{
-					userCredit = userCredit - double.Parse(clickInfo[7]);
-					database.ExecuteNonQuery("UPDATE HL_UserExtraInfo SET AdCredit = " + userCredit + " WHERE UserID = '" + clickInfo[5].Replace("'", "''") + "';");
+					userCredit = userCredit - double.Parse(clickInfo[7], CultureInfo.InvariantCulture);
+					database.ExecuteNonQuery("UPDATE HL_UserExtraInfo SET AdCredit = " + userCredit.ToString(CultureInfo.InvariantCulture) + " WHERE UserID = '" + clickInfo[5].Replace("'", "''") + "';");
 				}
 			}
 

@@ -40,7 +40,7 @@ namespace Fenvetra.AdStation.AdServing
 				catch(Exception) { return; }
 
 				Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-				database.ExecuteNonQuery("INSERT INTO HL_AdClickConversion VALUES(" + cookieValues[0].Trim() + "," + cookieValues[1].Trim() + "," + cookieValues[2].Trim() + "," + cookieValues[3].Trim() + "," + cookieValues[4].Trim() + "," + cookieValues[5].Trim() + ",'" + cookieValues[6].Trim().Replace("'", "''") + "','" + DateTime.Now.ToString("yyyyMMdd") + "'," + convertValue + ");");
+				database.ExecuteNonQuery("INSERT INTO HL_AdClickConversion VALUES(" + cookieValues[0].Trim() + "," + cookieValues[1].Trim() + "," + cookieValues[2].Trim() + "," + cookieValues[3].Trim() + "," + cookieValues[4].Trim() + "," + cookieValues[5].Trim() + ",'" + cookieValues[6].Trim().Replace("'", "''") + "','" + DateTime.Now.ToString("yyyyMMdd") + "'," + convertValue.ToString(CultureInfo.InvariantCulture) + ");");
 				database.Dispose();
 
 				adCookie.Expires = System.DateTime.Now.AddDays(-2);
