@@ -68,6 +68,7 @@ namespace Fenvetra.AdStation.Tests
 				format.Fields[1].IsLinkField = true;
 				manager.UpdateFormat(format);
 				Assert.True(manager.GetFormat(id).Fields[1].IsLinkField);
+				Assert.True(manager.GetFormat(AddFormat("Link", "Title")).Fields[0].IsLinkField);
 
 				AdFormat copy = new AdFormat();
 				copy.Name = format.Name;

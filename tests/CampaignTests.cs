@@ -85,6 +85,7 @@ namespace Fenvetra.AdStation.Tests
 		{
 			Site.Run(() =>
 			{
+				Site.UseDecimalComma();
 				CampaignManager manager = new CampaignManager();
 				int userId = UserManagerTests.AddUser(UserType.Advertiser, 0).ID;
 				Campaign campaign = NewCampaign(userId, 1, CampaignType.Cpd, CampaignStatus.Active);
@@ -107,6 +108,15 @@ namespace Fenvetra.AdStation.Tests
 				Assert.Equal("Boots", read.Name);
 				Assert.Single(read.Location);
 				Assert.Equal(8, read.Location[0].ZoneID);
+				Assert.Equal(0.5, read.MaximumBid);
+
+				read.Name = "Sandals";
+				read.Target = null;
+				Assert.ThrowsAny<Exception>(() => manager.UpdateCampaign(read));
+				read = manager.GetCampaign(userId, 1);
+				Assert.Equal("Boots", read.Name);
+				Assert.Single(read.Location);
+				Assert.Single(read.Target);
 
 				manager.DeleteCampaign(userId, new int[] { 1 });
 				Assert.Equal(CampaignStatus.Deleted, manager.GetCampaign(userId, 1).Status);

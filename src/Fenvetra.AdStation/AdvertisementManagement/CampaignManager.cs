@@ -28,7 +28,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 
                 query = "INSERT INTO HL_Campaign(UserID,ID,GroupID,Name,Advertisement,Quantity,StartDate,EndDate,CampaignType,MaximumBid,AdFormatID,CreationDate,Status,Reason) ";
                 query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + campaign.GroupID + ",'" + campaign.Name.Replace("'", "''") + "','" + campaign.Advertisement.Trim().Replace("'", "''") + "'," + campaign.Quantity + ",'";
-                query += campaign.StartDate.ToString("yyyyMMdd") + "','" + campaign.EndDate.ToString("yyyyMMdd") + "','" + (int)campaign.Type + "'," + campaign.MaximumBid + "," + campaign.AdFormatID + ",'";
+                query += campaign.StartDate.ToString("yyyyMMdd") + "','" + campaign.EndDate.ToString("yyyyMMdd") + "','" + (int)campaign.Type + "'," + campaign.MaximumBid.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + campaign.AdFormatID + ",'";
                 query += (campaign.Type == CampaignType.Cpc ? "18000101" :
                           ( campaign.Type == CampaignType.Cpm ? campaign.CreationDate.ToString("yyyyMMdd") : campaign.CreationDate.ToString("yyyyMMddHHmmss") ) ) + "','";
                 query += (int)campaign.Status + "','" + campaign.Reason.Trim().Replace("'","''") + "');";
@@ -38,7 +38,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 {
                     query = "INSERT INTO HL_CampaignLocation(UserID,CampaignID,LocationType,CategoryID,WebsiteOwnerID,WebsiteID,ZoneID,CampaignValue,CampaignCommission,Status,Reason) ";
                     query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + (int)campaign.Location[i].Type + "," + campaign.Location[i].CategoryID + "," + campaign.Location[i].WebsiteOwnerID + ",";
-                    query += campaign.Location[i].WebsiteID + "," + campaign.Location[i].ZoneID + "," + campaign.Location[i].Value + "," + campaign.Location[i].Commission + ",'" + (int)campaign.Location[i].Status + "','";
+                    query += campaign.Location[i].WebsiteID + "," + campaign.Location[i].ZoneID + "," + campaign.Location[i].Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + campaign.Location[i].Commission.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",'" + (int)campaign.Location[i].Status + "','";
                     query += campaign.Location[i].Reason.Trim().Replace("'", "''") + "');";
                     db.ExecuteNonQuery(query);
                 }
@@ -358,42 +358,63 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                 if (campaign.ID < 1)
                     throw new System.Exception("Invalid campaign ID.");
 
+                // The campaign, its locations and its targets are written in one transaction:
+                // its old locations and targets come back when a new one cannot be written.
                 Fenvetra.Data.Database db = new Fenvetra.Data.Database();
-                string query = "UPDATE HL_Campaign SET ";
-                query += "GroupID='" + campaign.GroupID + "',";
-                query += "Name='" + campaign.Name.Replace("'", "''") + "',";
-                query += "Advertisement='" + campaign.Advertisement.Trim().Replace("'", "''") + "',";
-                query += "StartDate='" + campaign.StartDate.ToString("yyyyMMdd") + "',";
-                query += "EndDate='" + campaign.EndDate.ToString("yyyyMMdd") + "',";
-                query += "CampaignType='" + (int)campaign.Type + "',";
-                query += "MaximumBid=" + campaign.MaximumBid + ",";
-                query += "AdFormatID=" + campaign.AdFormatID + ",";
-                query += "Quantity=" + campaign.Quantity + ",";
-                query += "Status='" + (int)campaign.Status + "',";
-                query += "Reason='" + campaign.Reason.Trim().Replace("'", "''") + "' ";
-                query += "WHERE UserID=" + campaign.UserID + " AND ID=" + campaign.ID + ";";
-                db.ExecuteNonQuery(query);
-
-                query = "DELETE FROM HL_CampaignLocation WHERE UserID = " + campaign.UserID + " AND CampaignID = " + campaign.ID + ";";
-                db.ExecuteNonQuery(query);
-
-                query = "DELETE FROM HL_CampaignTarget WHERE UserID = " + campaign.UserID + " AND CampaignID = " + campaign.ID + ";";
-                db.ExecuteNonQuery(query);
-
-                for (int i = 0; i < campaign.Location.Length; i++)
+                System.Data.Common.DbCommand command = db.GetCommandObject();
+                command.Connection.Open();
+                command.Transaction = command.Connection.BeginTransaction();
+                try
                 {
-                    query = "INSERT INTO HL_CampaignLocation(UserID,CampaignID,LocationType,CategoryID,WebsiteOwnerID,WebsiteID,ZoneID,CampaignValue,CampaignCommission,Status,Reason) ";
-                    query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + (int)campaign.Location[i].Type + "," + campaign.Location[i].CategoryID + "," + campaign.Location[i].WebsiteOwnerID + ",";
-                    query += campaign.Location[i].WebsiteID + "," + campaign.Location[i].ZoneID + "," + campaign.Location[i].Value + "," + campaign.Location[i].Commission + ",'" + (int)campaign.Location[i].Status + "','";
-                    query += campaign.Location[i].Reason.Trim().Replace("'", "''") + "');";
-                    db.ExecuteNonQuery(query);
+                    string query = "UPDATE HL_Campaign SET ";
+                    query += "GroupID='" + campaign.GroupID + "',";
+                    query += "Name='" + campaign.Name.Replace("'", "''") + "',";
+                    query += "Advertisement='" + campaign.Advertisement.Trim().Replace("'", "''") + "',";
+                    query += "StartDate='" + campaign.StartDate.ToString("yyyyMMdd") + "',";
+                    query += "EndDate='" + campaign.EndDate.ToString("yyyyMMdd") + "',";
+                    query += "CampaignType='" + (int)campaign.Type + "',";
+                    query += "MaximumBid=" + campaign.MaximumBid.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+                    query += "AdFormatID=" + campaign.AdFormatID + ",";
+                    query += "Quantity=" + campaign.Quantity + ",";
+                    query += "Status='" + (int)campaign.Status + "',";
+                    query += "Reason='" + campaign.Reason.Trim().Replace("'", "''") + "' ";
+                    query += "WHERE UserID=" + campaign.UserID + " AND ID=" + campaign.ID + ";";
+                    command.CommandText = query;
+                    command.ExecuteNonQuery();
+
+                    query = "DELETE FROM HL_CampaignLocation WHERE UserID = " + campaign.UserID + " AND CampaignID = " + campaign.ID + ";";
+                    command.CommandText = query;
+                    command.ExecuteNonQuery();
+
+                    query = "DELETE FROM HL_CampaignTarget WHERE UserID = " + campaign.UserID + " AND CampaignID = " + campaign.ID + ";";
+                    command.CommandText = query;
+                    command.ExecuteNonQuery();
+
+                    for (int i = 0; i < campaign.Location.Length; i++)
+                    {
+                        query = "INSERT INTO HL_CampaignLocation(UserID,CampaignID,LocationType,CategoryID,WebsiteOwnerID,WebsiteID,ZoneID,CampaignValue,CampaignCommission,Status,Reason) ";
+                        query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + (int)campaign.Location[i].Type + "," + campaign.Location[i].CategoryID + "," + campaign.Location[i].WebsiteOwnerID + ",";
+                        query += campaign.Location[i].WebsiteID + "," + campaign.Location[i].ZoneID + "," + campaign.Location[i].Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + campaign.Location[i].Commission.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",'" + (int)campaign.Location[i].Status + "','";
+                        query += campaign.Location[i].Reason.Trim().Replace("'", "''") + "');";
+                        command.CommandText = query;
+                        command.ExecuteNonQuery();
+                    }
+
+                    for (int i = 0; i < campaign.Target.Length; i++)
+                    {
+                        query = "INSERT INTO HL_CampaignTarget(UserID,CampaignID,TargetType,TargetID) ";
+                        query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + (int)campaign.Target[i].Type + "," + campaign.Target[i].TargetID + ");";
+                        command.CommandText = query;
+                        command.ExecuteNonQuery();
+                    }
+
+                    command.Transaction.Commit();
                 }
-
-                for (int i = 0; i < campaign.Target.Length; i++)
+                catch
                 {
-                    query = "INSERT INTO HL_CampaignTarget(UserID,CampaignID,TargetType,TargetID) ";
-                    query += "VALUES(" + campaign.UserID + "," + campaign.ID + "," + (int)campaign.Target[i].Type + "," + campaign.Target[i].TargetID + ");";
-                    db.ExecuteNonQuery(query);
+                    command.Transaction.Rollback();
+                    db.Dispose();
+                    throw;
                 }
 
                 db.Dispose();

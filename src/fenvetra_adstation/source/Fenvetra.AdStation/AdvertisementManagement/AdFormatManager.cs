@@ -16,10 +16,10 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 		public void AddFormat(AdFormat format)
 		{
 			if(format == null) throw new ArgumentNullException();
-			if(format.Name.Replace("'", "''") == null || format.Name.Replace("'", "''").Length == 0) throw new Exception("Invalid ad format name.");
+			if(format.Name.Replace("'", "''") == null || format.Name.Trim().Length == 0) throw new Exception("Invalid ad format name.");
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			string qry = "SELECT COUNT(Name) FROM HL_AdFormat WHERE Name = '" + format.Name.Replace("'", "''") + "';";
+			string qry = "SELECT COUNT(Name) FROM HL_AdFormat WHERE Name = '" + format.Name.Trim().Replace("'", "''") + "';";
 
 			if(database.ExecuteScalar(qry).ToString() != "0")
 			{
@@ -28,7 +28,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			}
 
 			string fieldDefinition = "";
-			int linkIndex = 0;
+			int linkIndex = -1;
 
 			if(format.Fields != null)
 				for(int i=0; i<format.Fields.Length; i++)
@@ -67,10 +67,10 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 		{
 			if(format == null) throw new ArgumentNullException();
 			if(format.ID < 1) throw new Exception("Invalid ad format ID.");
-			if(format.Name.Replace("'", "''") == null || format.Name.Replace("'", "''").Length == 0) throw new Exception("Invalid ad format name.");
+			if(format.Name.Replace("'", "''") == null || format.Name.Trim().Length == 0) throw new Exception("Invalid ad format name.");
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			string qry = "SELECT COUNT(Name) FROM HL_AdFormat WHERE Name = '" + format.Name.Replace("'", "''") + "' AND ID <> " + format.ID + ";";
+			string qry = "SELECT COUNT(Name) FROM HL_AdFormat WHERE Name = '" + format.Name.Trim().Replace("'", "''") + "' AND ID <> " + format.ID + ";";
 
 			if(database.ExecuteScalar(qry).ToString() != "0")
 			{
@@ -79,7 +79,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			}
 
 			string fieldDefinition = "";
-			int linkIndex = 0;
+			int linkIndex = -1;
 
 			if(format.Fields != null)
 				for(int i=0; i<format.Fields.Length; i++)
@@ -129,7 +129,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 
 					format.Fields = (AdDataField[])fields.ToArray(typeof(AdDataField));
 
-					if(linkIndex > 0  && linkIndex < format.Fields.Length)
+					if(linkIndex >= 0  && linkIndex < format.Fields.Length)
 						format.Fields[linkIndex].IsLinkField = true;
 				}
 			}

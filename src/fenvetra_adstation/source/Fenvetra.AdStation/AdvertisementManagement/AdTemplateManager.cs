@@ -15,10 +15,10 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 		public void AddTemplate(AdTemplate template)
 		{
 			if(template == null) throw new ArgumentNullException();
-			if(template.Name.Replace("'", "''") == null || template.Name.Replace("'", "''").Length == 0) throw new Exception("Invalid template name.");
+			if(template.Name.Replace("'", "''") == null || template.Name.Trim().Length == 0) throw new Exception("Invalid template name.");
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			string qry = "SELECT COUNT(Name) FROM HL_AdTemplate WHERE Name = '" + template.Name.Replace("'", "''") + "';";
+			string qry = "SELECT COUNT(Name) FROM HL_AdTemplate WHERE Name = '" + template.Name.Trim().Replace("'", "''") + "';";
 			
 			if(database.ExecuteScalar(qry).ToString() != "0")
 			{

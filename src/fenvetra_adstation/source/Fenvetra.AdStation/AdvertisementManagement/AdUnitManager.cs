@@ -15,10 +15,10 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 		public void AddUnit(AdUnit unit)
 		{
 			if(unit == null) throw new ArgumentNullException();
-			if(unit.Name.Replace("'", "''") == null || unit.Name.Replace("'", "''").Length == 0) throw new Exception("Invalid ad unit name.");
+			if(unit.Name.Replace("'", "''") == null || unit.Name.Trim().Length == 0) throw new Exception("Invalid ad unit name.");
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			string qry = "SELECT COUNT(Name) FROM HL_AdUnit WHERE Name = '" + unit.Name.Replace("'", "''") + "';";
+			string qry = "SELECT COUNT(Name) FROM HL_AdUnit WHERE Name = '" + unit.Name.Trim().Replace("'", "''") + "';";
 
 			if(database.ExecuteScalar(qry).ToString() != "0")
 			{
@@ -61,10 +61,10 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 		{
 			if(unit == null) throw new ArgumentNullException();
 			if(unit.ID < 1) throw new Exception("Invalid ad unit ID.");
-			if(unit.Name.Replace("'", "''") == null || unit.Name.Replace("'", "''").Length == 0) throw new Exception("Invalid unit name.");
+			if(unit.Name.Replace("'", "''") == null || unit.Name.Trim().Length == 0) throw new Exception("Invalid unit name.");
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			string qry = "SELECT COUNT(Name) FROM HL_AdUnit WHERE Name = '" + unit.Name.Replace("'", "''") + "' AND ID <> " + unit.ID + ";";
+			string qry = "SELECT COUNT(Name) FROM HL_AdUnit WHERE Name = '" + unit.Name.Trim().Replace("'", "''") + "' AND ID <> " + unit.ID + ";";
 
 			if(database.ExecuteScalar(qry).ToString() != "0")
 			{
