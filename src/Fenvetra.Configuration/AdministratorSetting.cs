@@ -32,12 +32,12 @@ namespace Fenvetra.Configuration
 			for (int i=0; i<collection.Count; i++)
 			{
 				XmlElement element = document.CreateElement("entry");
-				XmlAttribute attribute1 = document.CreateAttribute("name");
-				attribute1.Value = collection.Keys[i];
-				element.Attributes.Append(attribute1);
-				XmlAttribute attribute2 = document.CreateAttribute("value");
-				attribute2.Value = collection[i];
-				element.Attributes.Append(attribute2);
+				XmlAttribute nameAttribute = document.CreateAttribute("name");
+				nameAttribute.Value = collection.Keys[i];
+				element.Attributes.Append(nameAttribute);
+				XmlAttribute valueAttribute = document.CreateAttribute("value");
+				valueAttribute.Value = collection[i];
+				element.Attributes.Append(valueAttribute);
 				section.AppendChild(element);
 			}
 

@@ -135,18 +135,18 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			string commandText = "SELECT Name, Status FROM HL_CampaignGroup WHERE UserID = "
 				+ userId + " AND ID = " + groupId + ";";
 			Database database = new Database();
-			DataSet module = database.ExecuteDataSet(commandText);
+			DataSet dataSet = database.ExecuteDataSet(commandText);
 
-			if (module != null && module.Tables.Count > 0 && module.Tables[0].Rows.Count > 0)
+			if (dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0)
 			{
 				group = new CampaignGroup();
 				group.ID = groupId;
 				group.UserID = userId;
-				group.Name = module.Tables[0].Rows[0][0].ToString();
-				group.Status = (CampaignGroupStatus) int.Parse(module.Tables[0].Rows[0][1].ToString());
+				group.Name = dataSet.Tables[0].Rows[0][0].ToString();
+				group.Status = (CampaignGroupStatus) int.Parse(dataSet.Tables[0].Rows[0][1].ToString());
 			}
 
-			module.Dispose();
+			dataSet.Dispose();
 			database.Dispose();
 
 			return group;

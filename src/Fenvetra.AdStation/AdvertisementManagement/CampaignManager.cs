@@ -439,10 +439,10 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 
                 query = "SELECT LocationType, CategoryID, WebsiteOwnerID, WebsiteID, ZoneID, CampaignValue, CampaignCommission, Status, Reason FROM HL_CampaignLocation WHERE UserID = " +
                     userId + " AND CampaignID = " + campaignId + " ORDER BY CategoryID ASC, WebsiteOwnerID ASC, WebsiteID ASC, ZoneID ASC;";
-                System.Data.DataSet ds1 = db.ExecuteDataSet(query);
+                System.Data.DataSet locationDs = db.ExecuteDataSet(query);
 
                 query = "SELECT TargetType, TargetID FROM HL_CampaignTarget WHERE UserID = " + userId + " AND CampaignID = " + campaignId + ";";
-                System.Data.DataSet ds2 = db.ExecuteDataSet(query);
+                System.Data.DataSet targetDs = db.ExecuteDataSet(query);
 
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -462,42 +462,42 @@ namespace Fenvetra.AdStation.AdvertisementManagement
                     campaign.Reason = ds.Tables[0].Rows[0][11].ToString();
                 }
 
-                if (ds1 != null && ds1.Tables.Count > 0 && ds1.Tables[0].Rows.Count > 0)
+                if (locationDs != null && locationDs.Tables.Count > 0 && locationDs.Tables[0].Rows.Count > 0)
                 {
-                    campaign.Location = new CampaignLocation[ds1.Tables[0].Rows.Count];
-                    for (int i = 0; i < ds1.Tables[0].Rows.Count; i++)
+                    campaign.Location = new CampaignLocation[locationDs.Tables[0].Rows.Count];
+                    for (int i = 0; i < locationDs.Tables[0].Rows.Count; i++)
                     {
                         campaign.Location[i] = new CampaignLocation();
                         campaign.Location[i].UserID = userId;
                         campaign.Location[i].CampaignID = campaign.ID;
-                        campaign.Location[i].Type = (CampaignLocationType)int.Parse(ds1.Tables[0].Rows[i][0].ToString());
-                        campaign.Location[i].CategoryID = int.Parse(ds1.Tables[0].Rows[i][1].ToString());
-                        campaign.Location[i].WebsiteOwnerID = int.Parse(ds1.Tables[0].Rows[i][2].ToString());
-                        campaign.Location[i].WebsiteID = int.Parse(ds1.Tables[0].Rows[i][3].ToString());
-                        campaign.Location[i].ZoneID = int.Parse(ds1.Tables[0].Rows[i][4].ToString());
-                        campaign.Location[i].Value = double.Parse(ds1.Tables[0].Rows[i][5].ToString());
-                        campaign.Location[i].Commission = double.Parse(ds1.Tables[0].Rows[i][6].ToString());
-                        campaign.Location[i].Status = (CampaignStatus)int.Parse(ds1.Tables[0].Rows[i][7].ToString());
-                        campaign.Location[i].Reason = ds1.Tables[0].Rows[i][8].ToString();
+                        campaign.Location[i].Type = (CampaignLocationType)int.Parse(locationDs.Tables[0].Rows[i][0].ToString());
+                        campaign.Location[i].CategoryID = int.Parse(locationDs.Tables[0].Rows[i][1].ToString());
+                        campaign.Location[i].WebsiteOwnerID = int.Parse(locationDs.Tables[0].Rows[i][2].ToString());
+                        campaign.Location[i].WebsiteID = int.Parse(locationDs.Tables[0].Rows[i][3].ToString());
+                        campaign.Location[i].ZoneID = int.Parse(locationDs.Tables[0].Rows[i][4].ToString());
+                        campaign.Location[i].Value = double.Parse(locationDs.Tables[0].Rows[i][5].ToString());
+                        campaign.Location[i].Commission = double.Parse(locationDs.Tables[0].Rows[i][6].ToString());
+                        campaign.Location[i].Status = (CampaignStatus)int.Parse(locationDs.Tables[0].Rows[i][7].ToString());
+                        campaign.Location[i].Reason = locationDs.Tables[0].Rows[i][8].ToString();
                     }
                 }
 
-                if (ds2 != null && ds2.Tables.Count > 0 && ds2.Tables[0].Rows.Count > 0)
+                if (targetDs != null && targetDs.Tables.Count > 0 && targetDs.Tables[0].Rows.Count > 0)
                 {
-                    campaign.Target = new CampaignTarget[ds2.Tables[0].Rows.Count];
-                    for (int i = 0; i < ds2.Tables[0].Rows.Count; i++)
+                    campaign.Target = new CampaignTarget[targetDs.Tables[0].Rows.Count];
+                    for (int i = 0; i < targetDs.Tables[0].Rows.Count; i++)
                     {
                         campaign.Target[i] = new CampaignTarget();
                         campaign.Target[i].UserID = userId;
                         campaign.Target[i].CampaignID = campaign.ID;
-                        campaign.Target[i].Type = (CampaignTargetType)int.Parse(ds2.Tables[0].Rows[i][0].ToString());
-                        campaign.Target[i].TargetID = int.Parse(ds2.Tables[0].Rows[i][1].ToString());
+                        campaign.Target[i].Type = (CampaignTargetType)int.Parse(targetDs.Tables[0].Rows[i][0].ToString());
+                        campaign.Target[i].TargetID = int.Parse(targetDs.Tables[0].Rows[i][1].ToString());
                     }
                 }
 
                 ds.Dispose();
-                ds1.Dispose();
-                ds2.Dispose();
+                locationDs.Dispose();
+                targetDs.Dispose();
                 db.Dispose();
 
                 return campaign;

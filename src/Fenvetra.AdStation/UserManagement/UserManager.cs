@@ -304,18 +304,18 @@ namespace Fenvetra.AdStation.UserManagement
 			if(userIdList.Length == 0)
 				return;
 	
-			string str  = "ID=";
+			string sqlWhere = "ID=";
 			
 			for(int i = 0; i < userIdList.Length; i++)
 			{
-				str += userIdList[i];
+				sqlWhere += userIdList[i];
 
 				if(i != userIdList.Length - 1)
-					str += " OR ID=";
+					sqlWhere += " OR ID=";
 			}
 
 			Database dbObj = new Database();
-			dbObj.ExecuteNonQuery("UPDATE HL_User SET Status = " + (int)UserStatus.Deleted + " WHERE (" + str + ") AND Status <> '" + (int)UserStatus.Deleted + "';");
+			dbObj.ExecuteNonQuery("UPDATE HL_User SET Status = " + (int)UserStatus.Deleted + " WHERE (" + sqlWhere + ") AND Status <> '" + (int)UserStatus.Deleted + "';");
 			dbObj.Dispose();
 		}
 		
@@ -327,19 +327,19 @@ namespace Fenvetra.AdStation.UserManagement
 			if(userIdList.Length == 0)
 				return;
 
-			string str = "ID=";
+			string sqlWhere = "ID=";
 			
 			for(int i = 0; i < userIdList.Length; i++)
 			{
-				str += userIdList[i];
+				sqlWhere += userIdList[i];
 
 				if(i != userIdList.Length - 1)
-					str += " OR ID=";
+					sqlWhere += " OR ID=";
 			}
 
 			Database dbObj = new Database();
 
-			dbObj.ExecuteNonQuery("UPDATE HL_User SET Status = " + (int)UserStatus.Active + " WHERE (" + str + ") AND Status <> '" + (int)UserStatus.Active + "';");
+			dbObj.ExecuteNonQuery("UPDATE HL_User SET Status = " + (int)UserStatus.Active + " WHERE (" + sqlWhere + ") AND Status <> '" + (int)UserStatus.Active + "';");
 			dbObj.Dispose();
 		}
 		
