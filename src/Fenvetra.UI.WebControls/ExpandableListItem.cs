@@ -104,13 +104,9 @@ namespace Fenvetra.UI.WebControls {
         /// <param name="collapseImagePath">Path to collapse image.</param>
         /// <returns><para>The JavaScript used for expand and collapse.</para></returns>
         private string OnClickJavaScript(string expandImagePath, string collapseImagePath) {
-            string js;
-
-            js = "__HLExpandableList.ToggleButtonClick('" + ClientID + "_ContentPanel',this.parentNode.childNodes[0],'" 
+            return "__HLExpandableList.ToggleButtonClick('" + ClientID + "_ContentPanel',this.parentNode.childNodes[0],'" 
                     + HttpUtility.JavaScriptStringEncode(expandImagePath) + "','" + HttpUtility.JavaScriptStringEncode(collapseImagePath) + "','"
                     + HttpUtility.JavaScriptStringEncode(expandToolTip) + "','" + HttpUtility.JavaScriptStringEncode(collapseToolTip) + "');";
-
-            return js;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Fenvetra.AdStation.AdServing {
 		private string clickLink = "";
 		private string clickLinkQuery = "";		
 
-		private ZoneManager zm = new ZoneManager();
+		private ZoneManager zoneManager = new ZoneManager();
 		private Zone adZone = null;
 		private AdministratorSetting adminSetting = new AdministratorSetting();
 
@@ -47,13 +47,12 @@ namespace Fenvetra.AdStation.AdServing {
 		}
 
 		public string CreateAdUnit(string clientIp, int adUnitId, int userId, int websiteId, int zoneId, int categoryId, int defaultAdId){
-			bool valid = IsValidZone(userId, websiteId);
-			if(!valid) return "";
+			if(!IsValidZone(userId, websiteId)) return "";
 
 			unitOptions.Clear();
 
 			ulong ip = IpToInteger(clientIp);
-			adZone = zm.GetZone(userId, websiteId, zoneId);
+			adZone = zoneManager.GetZone(userId, websiteId, zoneId);
 
 			// asuming that adserver directory is located in root
 			Uri requestUrl = HttpContext.Current.Request.Url;
@@ -178,9 +177,7 @@ namespace Fenvetra.AdStation.AdServing {
 		}
 
 		private string[] BindAdTemplate(string adTemplate, DataSet adData){
-			string[] output = null;			
-
-			output = new string[adData.Tables[0].Rows.Count];
+			string[] output = new string[adData.Tables[0].Rows.Count];
 
 			int len = adData.Tables[0].Rows.Count < adCount ? adData.Tables[0].Rows.Count : adCount;
 			for(int i = 0; i < len; i++){
@@ -260,14 +257,14 @@ namespace Fenvetra.AdStation.AdServing {
 			object id = this.db.ExecuteScalar("SELECT A.ID FROM HL_CountryTarget AS A, HL_IpToCountry AS B WHERE " +
 									"B.StartIP <= " + ip + " AND B.EndIP >= " + ip + " AND A.Name = B.Name;");
 
-			int intId;
+			int countryId;
 			try{
-				intId = id == null ? -1 : int.Parse(id.ToString());
+				countryId = id == null ? -1 : int.Parse(id.ToString());
 			} catch(Exception){
-				intId = -1;
+				countryId = -1;
 			}
 
-			return intId;
+			return countryId;
 		}
 
 		private DataSet SelectAdvertisement(ulong ip, int userId, int websiteId, int zoneId, int categoryId){

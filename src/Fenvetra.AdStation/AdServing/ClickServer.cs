@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Web;
+using Fenvetra.AdStation.AdvertisementManagement;
 
 namespace Fenvetra.AdStation.AdServing
 {
@@ -61,7 +62,7 @@ namespace Fenvetra.AdStation.AdServing
 		{
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
 
-			if (int.Parse(clickInfo[9])==1)    // if click mode is CPC
+			if (int.Parse(clickInfo[9]) == (int)CampaignType.Cpc)
 			{
 				double userCredit = 0;
 
@@ -91,9 +92,7 @@ namespace Fenvetra.AdStation.AdServing
 			HttpCookie cookie = new HttpCookie("HLCT" + clickInfo[5] + "-" + clickInfo[6]);
 			cookie.Value = UrlConverter.EncodeUrl(clickInfo[2] + "?" + clickInfo[3] + "?" + clickInfo[4] + "?" + clickInfo[5] + "?" + clickInfo[6] + "?" + clickInfo[1] + "?" + date);
 
-			DateTime expires = DateTime.Now;
-			expires = expires.AddDays(30);
-			cookie.Expires = expires;
+			cookie.Expires = DateTime.Now.AddDays(30);
 
 			HttpContext.Current.Response.Cookies.Add(cookie);
 		}

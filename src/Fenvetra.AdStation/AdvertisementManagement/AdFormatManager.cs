@@ -48,18 +48,18 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			if(formatList == null) throw new ArgumentNullException();
 			if(formatList.Length == 0) return;
 
-			string[] formatString = {""};
+			string formatString = "";
 
 			for(int i=0; i<formatList.Length; i++)
 			{
-				formatString[0] += "ID=" + formatList[(i)];
+				formatString += "ID=" + formatList[i];
 
 				if(i != formatList.Length-1)
-					formatString[0] += " OR ";
+					formatString += " OR ";
 			}
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			database.ExecuteNonQuery("DELETE FROM HL_AdFormat WHERE " + formatString[0] + ";");
+			database.ExecuteNonQuery("DELETE FROM HL_AdFormat WHERE " + formatString + ";");
 			database.Dispose();
 		}
 
@@ -95,19 +95,19 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			database.Dispose();
 		}
 
-		public AdFormat GetFormat(int templateId)
+		public AdFormat GetFormat(int formatId)
 		{
-			if(templateId < 1) throw new Exception("Invalid ad format ID.");
+			if(formatId < 1) throw new Exception("Invalid ad format ID.");
 
 			AdFormat format = null;
-			string qry = "SELECT Name, FieldDefinition, LinkField FROM HL_AdFormat WHERE ID = " + templateId + ";";
+			string qry = "SELECT Name, FieldDefinition, LinkField FROM HL_AdFormat WHERE ID = " + formatId + ";";
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
 			DataSet dataSet = database.ExecuteDataSet(qry);
 
 			if(dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0)
 			{
 				format = new AdFormat();
-				format.ID = templateId;
+				format.ID = formatId;
 				format.Name = dataSet.Tables[0].Rows[0][0].ToString();
 
 				string fieldDef = dataSet.Tables[0].Rows[0][1].ToString();
@@ -123,7 +123,7 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 					{
 						AdDataField field = new AdDataField();
 						field.Name = fieldArray[j];
-						field.Length = int.Parse(fieldArray[(j+1)]);
+						field.Length = int.Parse(fieldArray[j+1]);
 						fields.Add(field);
 					}
 

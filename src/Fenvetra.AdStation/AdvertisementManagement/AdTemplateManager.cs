@@ -37,18 +37,18 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			if(templateIdList == null) throw new ArgumentNullException();
 			if(templateIdList.Length == 0) return;
 
-			string[] templateString = {""};
+			string templateString = "";
 
 			for(int i=0; i<templateIdList.Length; i++)
 			{
-				templateString[0] += "ID=" + templateIdList[(i)];
+				templateString += "ID=" + templateIdList[i];
 
 				if(i != templateIdList.Length-1)
-					templateString[0] += " OR ";
+					templateString += " OR ";
 			}
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			database.ExecuteNonQuery("DELETE FROM HL_AdTemplate WHERE " + templateString[0] + ";");
+			database.ExecuteNonQuery("DELETE FROM HL_AdTemplate WHERE " + templateString + ";");
 			database.Dispose();
 		}
 

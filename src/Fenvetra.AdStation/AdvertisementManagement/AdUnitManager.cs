@@ -42,18 +42,18 @@ namespace Fenvetra.AdStation.AdvertisementManagement
 			if(unitIdList == null) throw new ArgumentNullException();
 			if(unitIdList.Length == 0) return;
 
-			string[] unitString = {""};
+			string unitString = "";
 
 			for(int i=0; i<unitIdList.Length; i++)
 			{
-				unitString[0] += "ID=" + unitIdList[(i)];
+				unitString += "ID=" + unitIdList[i];
 
 				if(i != unitIdList.Length-1)
-					unitString[0] += " OR ";
+					unitString += " OR ";
 			}
 
 			Fenvetra.Data.Database database = new Fenvetra.Data.Database();
-			database.ExecuteNonQuery("DELETE FROM HL_AdUnit WHERE " + unitString[0] + ";");
+			database.ExecuteNonQuery("DELETE FROM HL_AdUnit WHERE " + unitString + ";");
 			database.Dispose();
 		}
 
